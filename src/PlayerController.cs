@@ -17,6 +17,19 @@ namespace CatGame
         public float _bounciness = 0.3f;
     }
 
+    [Serializable]
+    public class BodyProperties
+    {
+        [SerializeField]
+        public float _mass = 1f;
+
+        [SerializeField]
+        public float _drag = 0f;
+
+        [SerializeField]
+        public float _angularDrag = 0.05f;
+    }
+
     /// <summary>
     /// Player singleton. Turns input into camera-relative movement, samples the ground distance,
     /// predicts the leap arc, and applies body and friction settings for each state.
