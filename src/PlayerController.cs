@@ -657,8 +657,8 @@ namespace CatGame
         {
             // Extra gravity when falling (_fallMultiplier) and when rising without Jump held
             // (_lowJumpMultiplier), which gives short hops on a tap. Between -0.1 and 0.1 nothing
-            // is added, except that below 0.1 fall gravity always applies.
-            if (Body.velocity.y < 0.1f)
+            // is added.
+            if (Body.velocity.y < -0.1f)
             {
                 _body.velocity += Vector3.up * Physics.gravity.y * (_fallMultiplier - 1) * Time.fixedDeltaTime;
             }

@@ -22,5 +22,18 @@ namespace CatGame.Tests
             Assert.Equal(8f * Mathf.Sin(30f * Mathf.Deg2Rad), Player.Velocity.y, 3);
             Assert.Equal(8f * Mathf.Cos(30f * Mathf.Deg2Rad), Player.Velocity.z, 3);
         }
+
+        [Fact]
+        public void AHangingCatStaysPut()
+        {
+            Charge();
+            Assert.Contains("LungeAct -> Hanging", Play("20 0 0"));
+            Vector3 hanging = Player.transform.position;
+
+            Play("10 0 0");
+
+            Assert.Equal(hanging, Player.transform.position);
+            Assert.Equal(Vector3.zero, Player.Velocity);
+        }
     }
 }
