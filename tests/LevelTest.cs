@@ -31,6 +31,15 @@ namespace CatGame.Tests
             return output.ToString();
         }
 
+        /// <summary>Plays single frames of the line until the state is reached, at most 200.</summary>
+        protected static void PlayUntil(PStateType state, string line = "1 0 0")
+        {
+            for (int i = 0; i < 200 && State != state; i++)
+            {
+                Play(line);
+            }
+        }
+
         /// <summary>A charge held past the release gate.</summary>
         protected static string Charge(string held = "")
         {
