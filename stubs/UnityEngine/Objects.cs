@@ -21,8 +21,6 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             GameObject copy = new GameObject(original.name + "(Clone)");
-            copy.tag = original.tag;
-            copy.layer = original.layer;
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             foreach (Component c in original.GetComponents<Component>())
@@ -72,7 +70,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
 
         public void SetActive(bool value) { activeSelf = value; }

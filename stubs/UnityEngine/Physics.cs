@@ -63,10 +63,9 @@ namespace UnityEngine
         }
 
         /// <summary>Where a ray that starts outside the box enters it.</summary>
-        internal bool Raycast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal bool Raycast(Vector3 origin, Vector3 direction, out float distance)
         {
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            normal = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
                 if (direction[i] == 0f)
@@ -79,12 +78,7 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (Min[i] - origin[i]) / direction[i], t2 = (Max[i] - origin[i]) / direction[i];
-                if (Math.Min(t1, t2) > near)
-                {
-                    near = Math.Min(t1, t2);
-                    normal = Vector3.zero;
-                    normal[i] = -Math.Sign(direction[i]);
-                }
+                near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
             distance = near;
@@ -119,7 +113,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
+        public Vector3 point;
         public float distance;
         public Collider collider;
 
@@ -138,10 +132,10 @@ namespace UnityEngine
             foreach (BoxCollider box in Engine.All<BoxCollider>())
             {
                 if ((layerMask & (1 << box.gameObject.layer)) != 0
-                    && box.Raycast(origin, direction, out float distance, out Vector3 normal) && distance <= maxDistance)
+                    && box.Raycast(origin, direction, out float distance) && distance <= maxDistance)
                 {
                     maxDistance = distance;
-                    hitInfo = new RaycastHit { point = origin + direction * distance, normal = normal, distance = distance, collider = box };
+                    hitInfo = new RaycastHit { point = origin + direction * distance, distance = distance, collider = box };
                 }
             }
             return hitInfo.collider != null;
