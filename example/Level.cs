@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
-using CatGame;
 using UnityEngine;
 
 namespace CatGame.Example
