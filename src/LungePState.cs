@@ -75,10 +75,10 @@ namespace CatGame
             Player.SetProperties(_bodyProps, _physicsMaterialProps);
 
             // Velocity is zeroed before the impulse so the launch speed is exactly
-            // _properties.direction, whatever the earlier motion was. Mass comes from the
-            // properties set just above.
+            // _properties.direction, whatever the earlier motion was. The impulse is scaled by the
+            // mass from the properties set just above.
             Player.Body.velocity = Vector3.zero;
-            Player.Body.AddForce(_properties.direction, ForceMode.Impulse);
+            Player.Body.AddForce(_properties.direction * Player.Body.mass, ForceMode.Impulse);
             Player.CatAnimator.SetBool("move", false);
             Player.CatAnimator.SetBool("jump", false);
 

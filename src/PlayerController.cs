@@ -320,8 +320,8 @@ namespace CatGame
             Cursor.lockState = CursorLockMode.Locked;
             Cursor.visible   = false;
 
-            // Only the first instance survives. Later ones destroy their GameObject, but the Init
-            // call below still runs for them in that same Awake.
+            // Only the first instance survives. Later ones destroy their GameObject and return
+            // before the Init call below.
             if (_instance == null)
             {
                 _instance = this;
@@ -329,6 +329,7 @@ namespace CatGame
             else if (_instance != this)
             {
                 Destroy(gameObject);
+                return;
             }
 
             Init();
@@ -411,11 +412,14 @@ namespace CatGame
             UpdateDistanceFromGround();
             if (CatAnimator.GetBool("onGround"))
             {
-                if(Velocity.magnitude <= 0.1f)
+                if(Velocity.magnitude > 0.1f)
                 {
                     MoveEmitter.Play();
                 }
-                
+                else
+                {
+                    MoveEmitter.Stop();
+                }
             }
             else
             {

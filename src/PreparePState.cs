@@ -65,6 +65,7 @@ namespace CatGame
             _allowLunge = false;
             _allowMovement = false;
 
+            StopAllCoroutines();
             StartCoroutine(NoExit());
         }
 
@@ -152,6 +153,7 @@ namespace CatGame
         {
             Player.CatAnimator.SetBool("powerJump", false);
             Player.SpotEmitter.Stop();
+            StopAllCoroutines();
 
             // With _showFlightPath the predicted arc stays visible for 3 seconds after exit, for
             // comparison with the flown path.

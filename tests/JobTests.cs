@@ -17,6 +17,7 @@ namespace CatGame.Tests
             Assert.NotNull(UI.Instance);
             Assert.Equal("Spot(Clone)", Player.SpotEmitter.gameObject.name);
 
+            PStateMachine.Instance.GetStateByType(PStateType.LungeAct)._bodyProps._mass = 2f;
             Assert.Contains("Idle -> LungePrepare", Charge());
             Assert.Contains("LungePrepare -> LungeAct", Play("2 0 0"));
             Assert.Equal(8f * Mathf.Sin(30f * Mathf.Deg2Rad), Player.Velocity.y, 3);

@@ -74,9 +74,14 @@ namespace UnityEngine
             }
         }
 
+        internal static void Stop(MonoBehaviour owner)
+        {
+            _routines.RemoveAll(r => ReferenceEquals(r.owner, owner));
+        }
+
         private static void Call(MonoBehaviour[] behaviours, string message)
         {
-            foreach (MonoBehaviour b in behaviours)
+            foreach (MonoBehaviour b in behaviours.Where(b => b != null))
             {
                 b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                     ?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);

@@ -194,6 +194,8 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         public void StartCoroutine(IEnumerator routine) { Engine.Run(this, routine); }
+
+        public void StopAllCoroutines() { Engine.Stop(this); }
     }
 
     public class WaitForSeconds
