@@ -488,10 +488,10 @@ namespace CatGame
             desiredVelocity *= _superJumpVelocity * Mathf.Cos(_flightAngle * Mathf.Deg2Rad);
 
             Vector3 newVel = desiredVelocity + Vector3.up * Mathf.Sin(_flightAngle * Mathf.Deg2Rad) * _superJumpVelocity;
-            int flightPath = CalculateFlightPath(newVel);
+            int pointCount = CalculateFlightPath(newVel);
 
             _line.enabled = true;
-            _line.positionCount = flightPath;
+            _line.positionCount = pointCount;
             _line.SetPositions(_flightPath);
 
             return newVel;
@@ -546,7 +546,7 @@ namespace CatGame
 
             Vector3 position = transform.position;
 
-            Vector3 newVel2 = new Vector3(velocity.x, 0, velocity.z);
+            Vector3 horizontalVelocity = new Vector3(velocity.x, 0, velocity.z);
 
             float yVel = velocity.y;
             float gravity = Physics.gravity.y;
@@ -562,7 +562,7 @@ namespace CatGame
                 Vector3 curPos = position;
 
                 _flightPath[i] = position;
-                position = position + newVel2 * time;
+                position = position + horizontalVelocity * time;
                 position = position + Vector3.up * yVel * time;
 
                 bool result = Physics.SphereCast(position, 0.2f, (position - curPos).normalized, out RaycastHit hit, 0.2f, _floor);
